@@ -86,4 +86,12 @@ public class AnatomyModelsHandler : MonoBehaviour {
     {
         get { return anatomyModels[currentModelIndex]; }
     }
+
+    /// <summary>
+    /// A copy, so GridHandler can convert it in place and the model's own points stay as they are.
+    /// </summary>
+    public Vector3[] GetCurrentReference()
+    {
+        return (Vector3[])currentModel.ReferencePoints.Clone();
+    }
 }

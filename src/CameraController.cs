@@ -58,6 +58,7 @@ public class CameraController : MonoBehaviour
 		{
 			Debug.LogWarning("No camera foud for this controller", this);
 			gameObject.SetActive(false);
+			return;
 		}
 		pRenderer = gameObject.GetComponent<ParticleRenderer>();
 		if ( panActive == false )

@@ -3,7 +3,7 @@ using UnityEngine;
 [RequireComponent(typeof(Camera))]
 public class GridHandler : MonoBehaviour
 {
-    private ModelViewHandler mvh;
+    private AnatomyModelsHandler mvh;
     Vector3[] bBoxVertices = new Vector3[8];
     Vector3[] currentReference;
     Vector2 tmpScreenVector = Vector2.zero;
@@ -14,8 +14,8 @@ public class GridHandler : MonoBehaviour
 
     void Awake()
     {
-        // Requires a ModelViewHandler in the scene.
-        mvh = (ModelViewHandler) FindObjectOfType(typeof(ModelViewHandler));
+        // Requires an AnatomyModelsHandler in the scene.
+        mvh = (AnatomyModelsHandler) FindObjectOfType(typeof(AnatomyModelsHandler));
         CreateLineMaterial();
 
     }
