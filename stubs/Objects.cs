@@ -246,7 +246,6 @@ namespace UnityEngine
                 parentTransform = value;
                 if (value != null)
                     value.children.Add(this);
-                gameObject.Refresh();
             }
         }
 
