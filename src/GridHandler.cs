@@ -3,7 +3,7 @@ using UnityEngine;
 [RequireComponent(typeof(Camera))]
 public class GridHandler : MonoBehaviour
 {
-    private AnatomyModelsHandler mvh;
+    private AnatomyModelsHandler modelsHandler;
     Vector3[] bBoxVertices = new Vector3[8];
     Vector3[] currentReference;
     Vector2 tmpScreenVector = Vector2.zero;
@@ -15,7 +15,7 @@ public class GridHandler : MonoBehaviour
     void Awake()
     {
         // Requires an AnatomyModelsHandler in the scene.
-        mvh = (AnatomyModelsHandler) FindObjectOfType(typeof(AnatomyModelsHandler));
+        modelsHandler = (AnatomyModelsHandler) FindObjectOfType(typeof(AnatomyModelsHandler));
         CreateLineMaterial();
 
     }
@@ -26,12 +26,12 @@ public class GridHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Converts the points to world space in place, using mvh's transform at this moment. Call
+    /// Converts the points to world space in place, using the models handler's transform now. Call
     /// again after the model or that transform changes.
     /// </summary>
     public void GetReference()
     {
-        currentReference = mvh.GetCurrentReference();
+        currentReference = modelsHandler.GetCurrentReference();
         // Disabling here keeps Update from indexing an empty array.
         if (currentReference.Length == 0)
         {
@@ -41,7 +41,7 @@ public class GridHandler : MonoBehaviour
         }
         for (int i = 0; i < currentReference.Length; i++)
         {
-            currentReference[i] = mvh.transform.TransformPoint(currentReference[i]);
+            currentReference[i] = modelsHandler.transform.TransformPoint(currentReference[i]);
         }
 
     }
